@@ -68,11 +68,12 @@ public class GameManager : MonoBehaviour
         Instance = this;
         CurrentGameState = GameState.PreStart;
         
-        // GetInt returns 0 for a missing key. The level is loaded with that 0 even though 1 is
-        // stored for the next run.
+        // GetInt returns 0 for a missing key: a first run loads level 1 and stores it for the next
+        // run.
         int currentLevel = PlayerPrefs.GetInt("CurrentLevel");
         if(currentLevel == 0)
         {
+            currentLevel = 1;
             PlayerPrefs.SetInt("CurrentLevel", 1);
         }
         

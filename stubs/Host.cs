@@ -7,7 +7,8 @@ namespace UnityEngine
 {
     public static class Host
     {
-        public const float Frame = 0.02f;
+        // 1/64 s: a step that adds up exactly, so timers fall due on the frame they should.
+        public const float Frame = 1f / 64;
         internal static readonly List<GameObject> Objects = new List<GameObject>();
         internal static readonly List<Func<float, bool>> Tweens = new List<Func<float, bool>>();
         static readonly List<(double due, Object owner, Action act)> timers = new List<(double, Object, Action)>();

@@ -57,7 +57,10 @@ public class LevelsManager : MonoBehaviour
         string[] lines = ReadLevel(level);
         for (int row = 1; row < lines.Length; row++)
             foreach (char cell in lines[row])
-                if (BrickTypes.IndexOf(cell) >= 0 && cell != BrickTypes[(int)Block_Script.TypeBrick.block]) sum++;
+            {
+                int type = BrickTypes.IndexOf(cell);
+                if (type >= 0 && type != (int)Block_Script.TypeBrick.block) sum++;
+            }
         return sum;
     }
 

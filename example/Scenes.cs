@@ -85,12 +85,9 @@ public static class Scenes
         Host.Load(() =>
         {
             Store = Panel("IapStore");
-            boosts = new[] { "fireballBoost", "paddleBoost", "movesBoost" }.Select(name => Panel(name)).ToArray();
+            boosts = new[] { "fireballBoost", "paddleBoost", "movesBoost" }.Select(name => new GameObject(name)).ToArray();
             foreach (GameObject boost in boosts)
-            {
-                boost.SetActive(true);
                 Child(boost, "Checkmark").SetActive(false);
-            }
             Menu = new GameObject("IAPManager").AddComponent<IAPManager>();
             Set(Menu, "_IapStore", Store);
             Set(Menu, "fireballBoost", boosts[0]);

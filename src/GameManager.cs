@@ -502,7 +502,7 @@ public class GameManager : MonoBehaviour
                 } else if(CountBalls >= 1)
                 {
                     // If the main ball fell, another live ball becomes the tracked one.
-                    ball = GameObject.FindGameObjectWithTag("Ball");
+                    ball = Array.Find(GameObject.FindGameObjectsWithTag("Ball"), b => b != col);
                 }
                 break;
             case "Star":

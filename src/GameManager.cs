@@ -294,7 +294,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void BallCollider(GameObject col)
     {
-        switch (col.gameObject.tag)
+        switch (col.tag)
         {
             case "Brick":
                 if (SoundManager.Instance != null)
@@ -341,7 +341,7 @@ public class GameManager : MonoBehaviour
                         col.GetComponent<Block_Script>().PlayAnimation();
                         Score += 20;
                     }
-                    Destroy(col.gameObject);
+                    Destroy(col);
                 }
                 break;
         }
@@ -363,19 +363,19 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void PaddleCollider(GameObject col)
     {
-        switch (col.gameObject.tag)
+        switch (col.tag)
         {
             case "Live":
-                uiManager.CollectBonus(col.gameObject);
+                uiManager.CollectBonus(col);
                 break;
             case "Star":
                 Score += 100;
                 ShootScorePopup(col.transform.position, 100);
-                uiManager.CollectBonus(col.gameObject);
+                uiManager.CollectBonus(col);
                 break;
             case "SuperStar":
                 ShootScorePopup(col.transform.position, 200);
-                uiManager.CollectBonus(col.gameObject);
+                uiManager.CollectBonus(col);
                 Score += 200;
                 break;
             case "Ball":
@@ -484,7 +484,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void FloorCollider(GameObject col)
     {
-        switch (col.gameObject.tag)
+        switch (col.tag)
         {
             case "Ball":
                 CountBalls--;

@@ -40,11 +40,11 @@ public class IAPManager : MonoBehaviour
         }
         if (_IapStore.active)
         {
-            _IapStore.gameObject.SetActive(false);
+            _IapStore.SetActive(false);
         }
         else
         {
-            _IapStore.gameObject.SetActive(true);
+            _IapStore.SetActive(true);
         }
     }
     /// <summary>

@@ -563,7 +563,7 @@ public class GameManager : MonoBehaviour
             else
                     if (UnityEngine.Random.RandomRange(0, 38) == 0)
             {
-                Instantiate(BScale, new Vector3(pos.x, pos.y, pos.z), Quaternion.identity);
+                Instantiate(BScale, pos, Quaternion.identity);
             } else
                     if (UnityEngine.Random.RandomRange(0,125) == 0)
             {
@@ -573,7 +573,7 @@ public class GameManager : MonoBehaviour
                 {
                     // A fireball pickup is not dropped while the ball is already on fire.
                     if(!ball.GetComponent<BallScript>().isFireBall)
-                        Instantiate(BFireball, new Vector3(pos.x, pos.y, pos.z), Quaternion.identity);
+                        Instantiate(BFireball, pos, Quaternion.identity);
                 }
                 
             }
@@ -581,7 +581,7 @@ public class GameManager : MonoBehaviour
                     if (UnityEngine.Random.RandomRange(0,80) == 0
             )
             {
-                Instantiate(BLive, new Vector3(pos.x, pos.y, pos.z), Quaternion.identity);
+                Instantiate(BLive, pos, Quaternion.identity);
             }
         }
         
@@ -601,19 +601,19 @@ public class GameManager : MonoBehaviour
             if (ball != null)
             {
                 if(!ball.GetComponent<BallScript>().isFireBall)
-                    Instantiate(BFireball, new Vector3(pos.x, pos.y, pos.z), Quaternion.identity);
+                    Instantiate(BFireball, pos, Quaternion.identity);
             }
                 
         }
         else
         if (UnityEngine.Random.RandomRange(0, 24) == 0)//1/24 chance
         {
-            Instantiate(BScale, new Vector3(pos.x, pos.y, pos.z), Quaternion.identity);
+            Instantiate(BScale, pos, Quaternion.identity);
         }
         else
         if (UnityEngine.Random.RandomRange(0,50) == 0)//1/50 chance
         {
-            Instantiate(BLive, new Vector3(pos.x, pos.y, pos.z), Quaternion.identity);
+            Instantiate(BLive, pos, Quaternion.identity);
         }
         else
         if (UnityEngine.Random.RandomRange(0, 10) == 0)//1/10 chance
@@ -654,18 +654,18 @@ public class GameManager : MonoBehaviour
             if (ball != null)
             {
                 if(!ball.GetComponent<BallScript>().isFireBall)
-                    Instantiate(BFireball, new Vector3(pos.x, pos.y, pos.z), Quaternion.identity);
+                    Instantiate(BFireball, pos, Quaternion.identity);
             }
         }
         else
         if (UnityEngine.Random.RandomRange(0, 30) == 0)//1/30 chance
         {
-            Instantiate(BScale, new Vector3(pos.x, pos.y, pos.z), Quaternion.identity);
+            Instantiate(BScale, pos, Quaternion.identity);
         }
         else
         if (UnityEngine.Random.RandomRange(0, 60) == 0)//1/60 chance
         {
-            Instantiate(BLive, new Vector3(pos.x, pos.y, pos.z), Quaternion.identity);
+            Instantiate(BLive, pos, Quaternion.identity);
         }
         else
         if (UnityEngine.Random.RandomRange(0, 12) == 0)//1/12 chance

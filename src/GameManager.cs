@@ -27,7 +27,7 @@ public class GameManager : MonoBehaviour
         PreStart
     }
 
-    public GameManager.GameState CurrentGameState;
+    public GameState CurrentGameState;
 
     public GameObject ballInstance;
     public GameObject paddle;
@@ -240,10 +240,10 @@ public class GameManager : MonoBehaviour
         {
             // The next level's target is stored only once, so a later replay does not overwrite
             // it.
-            if (PlayerPrefs.GetInt(("TargetLevel" + (LevelsManager.Instance.LevelNumber + 1)).ToString()) == 0)
+            if (PlayerPrefs.GetInt("TargetLevel" + (LevelsManager.Instance.LevelNumber + 1)) == 0)
             {
                 int newLevelSum = LevelsManager.Instance.GetDataLevel(LevelsManager.Instance.LevelNumber + 1);
-                PlayerPrefs.SetInt("TargetLevel" + (LevelsManager.Instance.LevelNumber + 1).ToString(),
+                PlayerPrefs.SetInt("TargetLevel" + (LevelsManager.Instance.LevelNumber + 1),
                     newLevelSum);
             }
 
@@ -278,11 +278,10 @@ public class GameManager : MonoBehaviour
         {
              // Finishing the last level sends an analytics event with the level number and the
              // gold balance instead of advancing.
-             string eventName = $"finish_levels";
             Dictionary<string, object> eventParameters = new Dictionary<string, object>();
             eventParameters.Add("Levels",LevelsManager.Instance.LevelNumber);
             eventParameters.Add("Coins",PlayerPrefs.GetInt("Gold"));
-            Analytics.CustomEvent(eventName, eventParameters);
+            Analytics.CustomEvent("finish_levels", eventParameters);
             
             
         }

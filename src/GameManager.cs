@@ -329,10 +329,10 @@ public class GameManager : MonoBehaviour
                 }
                 else
                 {
-                    Block_Script currenBlock = col.GetComponent<Block_Script>();
+                    Block_Script currentBlock = col.GetComponent<Block_Script>();
                     // A brick flagged IsExplosion is destroyed without score, bonus roll or a
                     // change to the count, so it never counts toward the win.
-                    if (!currenBlock.IsExplosion)
+                    if (!currentBlock.IsExplosion)
                     {
                         ChanceToBonus(col.transform.position);
                         ShootScorePopup(col.transform.position, 20);

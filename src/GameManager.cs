@@ -442,9 +442,9 @@ public class GameManager : MonoBehaviour
     public void RestBallPaddle()
     {
         GameObject[] balls = GameObject.FindGameObjectsWithTag("Ball");
-        foreach (GameObject newBall in balls)
+        foreach (GameObject oldBall in balls)
         {
-            Destroy(newBall);
+            Destroy(oldBall);
         }
         CreateBall();
         ChangeFireBalls();
